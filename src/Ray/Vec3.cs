@@ -1,0 +1,7 @@
+namespace Ray;
+
+
+internal struct Vec3
+{
+    private double x,y,z;
+}

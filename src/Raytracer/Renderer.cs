@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.DrawingCore;
+using System.DrawingCore.Imaging;
+using System.Threading.Tasks;
+
+namespace Raytracer
+{
+    public class Renderer
+    {
+        private Transform scene;
+
+        private int threadNum;
+        public Vector2i areaSize = new Vector2i(32, 32);
+        Renderable[] renderables;
+
+        public Renderer(Transform scene, int thread)
+        {
+            this.scene = scene;
+            threadNum = thread;
+        }
+        /// <summary>
+        /// Each task writes only its own tile of pixels, so the shared array needs no locking.
+        /// </summary>
+        void RenderTask(Camera cam, ref RenderProperty property, System.Numerics.Vector3[,] pixels, Vector4i area)
+        {
+            HitInfo rectedOnce;
+            int x, y;
+            // Each task makes its own Random because System.Random is not thread safe.
+            var rnd = new Random();
+            for (int i = 0; i < area.z; i++)
+            {
+                x = area.x + i;
+                for (int k = 0; k < area.w; k++)
+                {
+                    y = area.y + k;
+
+                    
+                    // The camera ray goes through the pixel's point on a frame placed
+                    // focalDistance in front of the camera; y is negated because image rows grow
+                    // downward.
+                    Ray refray = new Ray(cam.transform.position,
+                        new Vector3(cam.frameSize.x * ((double)x / cam.resolution.x - 0.5),
+                        -cam.frameSize.y * ((double)y / cam.resolution.y - 0.5),
+                        cam.focalDistance));
+                    
+                    // The same primary ray is reused for every sample; the variation comes only
+                    // from random bounces in the shaders.
+                    for (int j = 0; j <property.SamplePerPixel;j++)
+                    {
+                        if (Trace(refray, out rectedOnce, property.IndentDepth, rnd))
+                        {
+                            pixels[x, y] += rectedOnce.color;
+                        }
+                    }
+                }
+            }
+            Console.WriteLine("Area " + area.x.ToString() + "," + area.y.ToString() + " done!");
+        }
+        private void BuildRenderables()
+        {
+            Renderable renderable;
+            List<Renderable> renderables = new List<Renderable>();
+            foreach (Transform child in scene.childen)
+            {
+                renderable = child.sceneObject as Renderable;
+                if (renderable == null)
+                    continue;
+                MeshRenderer mesh = renderable as MeshRenderer;
+                if (mesh != null)
+                {
+                    System.Numerics.Matrix4x4 matrix;
+                    // Multiplication order here gives scale, then rotation, then translation for
+                    // row vectors.
+                    matrix = System.Numerics.Matrix4x4.CreateScale(renderable.transform.scale);
+                    matrix *= System.Numerics.Matrix4x4.CreateFromQuaternion(renderable.transform.rotation);
+                    matrix *= System.Numerics.Matrix4x4.CreateTranslation(renderable.transform.position);
+
+                    // Vertices are overwritten in place, so calling Render twice would apply the
+                    // transform a second time.
+                    for (int i=0;i<mesh.mesh.vertices.Length;i++)
+                    {
+                        mesh.mesh.vertices[i] = mesh.mesh.vertices[i]* matrix;
+                    }
+                }
+
+                renderables.Add(renderable);
+            }
+            this.renderables = renderables.ToArray();
+        }
+        public Bitmap Render(Camera cam, RenderProperty property)
+        {
+            BuildRenderables();
+            Bitmap frame = new Bitmap(cam.resolution.x, cam.resolution.y, PixelFormat.Format32bppArgb);
+            System.Numerics.Vector3[,] pixels = new System.Numerics.Vector3[cam.resolution.x, cam.resolution.y];
+
+            var tasks = new List<Task>();
+
+            // Integer division drops any partial tile, so resolutions must be multiples of
+            // areaSize or edge pixels stay black.
+            int num1 = cam.resolution.x / areaSize.x;
+            int num2 = cam.resolution.y / areaSize.y;
+            int j = 0;
+            int last = 0;
+            int areaNum = num1 * num2;
+            do
+            {
+                if (last < areaNum)
+                {
+                    int x = last / num1;
+                    int y = last % num1;
+                    System.Console.WriteLine("Area " + (num1*x).ToString() + "," + (num2 * y).ToString() + " started!");
+                    tasks.Add(Task.Run(() =>
+                    {
+                        RenderTask(cam, ref property, pixels, new Vector4i(x * areaSize.x, y * areaSize.y, areaSize.x, areaSize.y));
+                    }));
+                        
+                }
+                last++;
+
+                // This blocks once threadNum tasks are in flight, and near the end waits on every
+                // remaining task. The loop ends after areaNum completions.
+                if (tasks.Count >= threadNum || last+threadNum>=areaNum)
+                {
+                    var ind = Task.WaitAny(tasks.ToArray());
+                    tasks.RemoveAt(ind);
+
+                    j++;
+                }
+            } while (j < areaNum);
+
+
+
+            for (int l = 0; l < cam.resolution.x; l++)
+            {
+                for (int k = 0; k < cam.resolution.y; k++)
+                {
+                    // Averaging over samples; values above 1 overflow Color.FromArgb, which throws
+                    // for channels above 255.
+                    float r = pixels[l, k].X/property.SamplePerPixel;
+                    float g = pixels[l, k].Y / property.SamplePerPixel;
+                    float b = pixels[l, k].Z / property.SamplePerPixel;
+                    
+                    
+                    if (Double.IsNaN(r) || Double.IsNaN(g) || Double.IsNaN(b))
+                        Console.WriteLine(pixels[l,k]);
+                    else
+                        frame.SetPixel(l, k, Color.FromArgb((int)(r * 255), (int)(g * 255), (int)(b * 255)));
+                }
+            }
+            return frame;
+        }
+        bool Trace(Ray ray, out HitInfo hitinfo, int indent, Random rnd)
+        {
+            // Depth counts down, and each call uses one level; once it runs out, the path
+            // contributes nothing.
+            indent--;
+            if (indent < 0)
+            {
+                hitinfo = new HitInfo();
+                return false;
+            }
+            HitInfo refedOnce = new HitInfo();
+            refedOnce = new HitInfo();
+            HitInfo recentHit;
+            Renderable refferedOnce = null;
+            bool lastHit = false;
+            double closestHit = 999999999999;
+
+            foreach (Renderable renderable in renderables)
+            {
+                if (IntersectAABB(renderable.bound, ray))
+                {
+                    if (renderable.HitTest(ray, out hitinfo))
+                    {
+                        // Compares squared distances to avoid a square root; the ordering stays
+                        // the same.
+                        if ((hitinfo.position - ray.origin).sqrMagnitude < closestHit)
+                        {
+                            refedOnce = hitinfo;
+                            closestHit = (hitinfo.position - ray.origin).sqrMagnitude;
+                            refferedOnce = renderable;
+                            lastHit = true;
+                        }
+                    }
+                }
+            }
+            hitinfo = refedOnce;
+            if (lastHit && refferedOnce != null)
+            {
+                Vector3 exitDir;
+                Vector3 illum;
+                Vector3 res;
+                res = refferedOnce.shader.Shade(rnd, ray.direction, hitinfo.normal, out exitDir, out illum, null);
+
+                // A surface that throws back almost no light ends the path and returns only its
+                // emission.
+                if (res.sqrMagnitude >= 0.001)
+                {
+                    Trace(new Ray(hitinfo.position, exitDir), out recentHit, indent, rnd);
+                    
+                    // Incoming light is tinted per channel by the surface's return value, then the
+                    // emission is added.
+                    hitinfo.color = recentHit.color * res + illum;
+
+                    //refracted/reflected light*amount
+                }
+                else
+                {
+                    hitinfo.color = illum;
+                    //illumulation
+                }
+            }
+            else
+            {
+                hitinfo.color = new Vector3(0,0,0);
+            }
+            return lastHit;
+        }
+        bool IntersectAABB(Bound aabb, Ray ray)
+        {
+            return true;
+        }
+
+
+    }
+    public struct RenderProperty
+    {
+        public int SamplePerPixel;
+        public int IndentDepth;
+
+        public RenderProperty(int spp, int indd)
+        {
+            SamplePerPixel = spp; IndentDepth = indd;
+        }
+    }
+
+}

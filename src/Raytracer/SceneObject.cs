@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using Numerics = System.Numerics;
+
+namespace Raytracer
+{
+    public class SceneObejct
+    {
+        public Transform transform;
+
+        public SceneObejct()
+        {
+            transform = new Transform(new Vector3(0));
+            // The link back lets the renderer find the object from the scene tree.
+            transform.sceneObject = this;
+
+        }
+    }
+
+    public class Transform
+    {
+        public Vector3 position;
+        /// <summary>
+        /// The default is the identity quaternion.
+        /// </summary>
+        public Vector4 rotation = System.Numerics.Quaternion.CreateFromYawPitchRoll(0, 0, 0);
+        public Vector3 scale = new Vector3(1);
+        public Transform parent;
+        public List<Transform> childen = new List<Transform>();
+        public SceneObejct sceneObject;
+
+        public Transform(Vector3 position)
+        {
+            this.position = position;
+        }
+    }
+}
