@@ -109,7 +109,7 @@ namespace Raytracer
                 {
                     int x = last / num1;
                     int y = last % num1;
-                    System.Console.WriteLine("Area " + (num1*x).ToString() + "," + (num2 * y).ToString() + " started!");
+                    System.Console.WriteLine("Area " + (x * areaSize.x).ToString() + "," + (y * areaSize.y).ToString() + " started!");
                     tasks.Add(Task.Run(() =>
                     {
                         RenderTask(cam, ref property, pixels, new Vector4i(x * areaSize.x, y * areaSize.y, areaSize.x, areaSize.y));
