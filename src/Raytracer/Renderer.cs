@@ -76,12 +76,15 @@ namespace Raytracer
                     matrix *= System.Numerics.Matrix4x4.CreateFromQuaternion(renderable.transform.rotation);
                     matrix *= System.Numerics.Matrix4x4.CreateTranslation(renderable.transform.position);
 
-                    // Vertices are overwritten in place, so calling Render twice would apply the
-                    // transform a second time.
+                    // Vertices are overwritten in place, so the transform is reset once it is baked
+                    // in, and a second Render does not apply it again.
                     for (int i=0;i<mesh.mesh.vertices.Length;i++)
                     {
                         mesh.mesh.vertices[i] = mesh.mesh.vertices[i]* matrix;
                     }
+                    renderable.transform.scale = new Vector3(1);
+                    renderable.transform.rotation = System.Numerics.Quaternion.Identity;
+                    renderable.transform.position = new Vector3(0);
                 }
 
                 renderables.Add(renderable);
@@ -103,12 +106,12 @@ namespace Raytracer
             int j = 0;
             int last = 0;
             int areaNum = num1 * num2;
-            do
+            while (j < areaNum)
             {
                 if (last < areaNum)
                 {
-                    int x = last / num1;
-                    int y = last % num1;
+                    int x = last % num1;
+                    int y = last / num1;
                     System.Console.WriteLine("Area " + (x * areaSize.x).ToString() + "," + (y * areaSize.y).ToString() + " started!");
                     tasks.Add(Task.Run(() =>
                     {
@@ -119,15 +122,17 @@ namespace Raytracer
                 last++;
 
                 // This blocks once threadNum tasks are in flight, and near the end waits on every
-                // remaining task. The loop ends after areaNum completions.
+                // remaining task. The loop ends after areaNum completions; a tile that failed
+                // rethrows its exception here.
                 if (tasks.Count >= threadNum || last+threadNum>=areaNum)
                 {
                     var ind = Task.WaitAny(tasks.ToArray());
+                    tasks[ind].Wait();
                     tasks.RemoveAt(ind);
 
                     j++;
                 }
-            } while (j < areaNum);
+            }
 
 
 
@@ -135,8 +140,8 @@ namespace Raytracer
             {
                 for (int k = 0; k < cam.resolution.y; k++)
                 {
-                    // Averaging over samples; values above 1 overflow Color.FromArgb, which throws
-                    // for channels above 255.
+                    // Averaging over samples; values above 1 are clipped to 255, as Color.FromArgb
+                    // throws for channels above 255.
                     float r = pixels[l, k].X/property.SamplePerPixel;
                     float g = pixels[l, k].Y / property.SamplePerPixel;
                     float b = pixels[l, k].Z / property.SamplePerPixel;
@@ -145,7 +150,7 @@ namespace Raytracer
                     if (Double.IsNaN(r) || Double.IsNaN(g) || Double.IsNaN(b))
                         Console.WriteLine(pixels[l,k]);
                     else
-                        frame.SetPixel(l, k, Color.FromArgb((int)(r * 255), (int)(g * 255), (int)(b * 255)));
+                        frame.SetPixel(l, k, Color.FromArgb(Math.Min((int)(r * 255), 255), Math.Min((int)(g * 255), 255), Math.Min((int)(b * 255), 255)));
                 }
             }
             return frame;
