@@ -214,13 +214,10 @@ namespace Raytracer
 
         public void LoadFromFile(string path)
         {
-            System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.Open);
-            System.IO.BinaryReader reader = new System.IO.BinaryReader(fs);
+            using System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.Open);
+            using System.IO.BinaryReader reader = new System.IO.BinaryReader(fs);
             int num = reader.ReadInt32();
             GetMesh(reader, out indeces, out vertices, out uv);
-             
-            
-        reader.Dispose();
         }
         /// <summary>
         /// File layout: index count, vertex count, the indices, xyz floats per vertex, then uv
