@@ -186,8 +186,8 @@ namespace Raytracer
             System.DrawingCore.Bitmap bmp = renderer.Render(cam, new RenderProperty(2048, 32));
             bmp.Save("./render.bmp");
             // Starting mspaint.exe only works where that program is on the path, so this final
-            // step is Windows specific.
-            Process.Start("mspaint.exe", System.Environment.CurrentDirectory + "\\render.bmp");
+            // step is Windows specific. The path goes as one argument, spaces and all.
+            Process.Start("mspaint.exe", new[] { System.Environment.CurrentDirectory + "\\render.bmp" });
         }
     }
 
