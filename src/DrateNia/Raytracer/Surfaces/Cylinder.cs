@@ -59,10 +59,10 @@ namespace DrateNia.Raytracer.Surfaces
       if (d >= 0) {
         d = Math.Sqrt (d);
         for (int i = -1; i <= 1; i += 2) {
-          // A ray parallel to the axis makes a zero, giving infinite or NaN t; the checks below
-          // use negated comparisons, so NaN passes them.
+          // A ray parallel to the axis makes a zero, giving NaN t, which fails this check; such a
+          // ray can only hit the caps.
           var t = (-b + d * i) / (2.0 * a);
-          if (!(t < 0)) {
+          if (t >= 0) {
           
             var position = ray.Origin + ray.Direction * t;
             var angleCheck = Vector3.Dot(position - StartPoint, EndPoint - StartPoint);

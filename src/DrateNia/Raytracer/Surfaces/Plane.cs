@@ -59,10 +59,10 @@ namespace DrateNia.Raytracer.Surfaces
     {
       // Signed distance scaled by the length of Normal; negative on the side opposite the normal.
       double result = Vector3.Dot(Normal, p) - Offset;
-      if (result < 0)
+      if (result > 0)
         return Side.Front;
 
-      if (result > 0)
+      if (result < 0)
         return Side.Back;
 
       return Side.Inside;
