@@ -16,7 +16,7 @@ namespace Rayrracer
 
 namespace Raytracer
 {
-    public class Camera : SceneObejct
+    public class Camera : SceneObject
     {
         public double focalDistance;
         public Vector2 frameSize;
@@ -107,7 +107,7 @@ namespace Raytracer
             DiffShader BlueWall = new DiffShader(new Vector3(149, 223, 240) / 255);
             DiffShader WhiteDiff = new DiffShader(new Vector3(1));
             DiffShader Floor = new DiffShader(new Vector3(0.9));
-            MirriorShader mirriorShader = new MirriorShader();
+            MirrorShader mirrorShader = new MirrorShader();
 
             Mesh mesh = new Mesh();
             Mesh mesh1 = new Mesh();
@@ -146,41 +146,41 @@ namespace Raytracer
 
 
 
-            root.childen.Add((new InfinityPlane(new Vector3(0, 3, 0), new Vector3(0, -1, 0))).transform);
+            root.children.Add((new InfinityPlane(new Vector3(0, 3, 0), new Vector3(0, -1, 0))).transform);
             // Each plane is given a point and an inward-facing normal, so the six planes enclose
             // the room around the camera at z = -5.
-            root.childen.Add((new InfinityPlane(new Vector3(0,-3, 0), new Vector3(0, 1, 0))).transform);
-            root.childen.Add((new InfinityPlane(new Vector3(3,0, 0), new Vector3(-1, 0, 0))).transform);
-            root.childen.Add((new InfinityPlane(new Vector3(-3, 3, 0), new Vector3(1, 0, 0))).transform);
-            root.childen.Add((new InfinityPlane(new Vector3(0,0,3), new Vector3(0, 0, -1))).transform);
-            root.childen.Add((new InfinityPlane(new Vector3(0,0,-10), new Vector3(0,0,1))).transform);
+            root.children.Add((new InfinityPlane(new Vector3(0,-3, 0), new Vector3(0, 1, 0))).transform);
+            root.children.Add((new InfinityPlane(new Vector3(3,0, 0), new Vector3(-1, 0, 0))).transform);
+            root.children.Add((new InfinityPlane(new Vector3(-3, 3, 0), new Vector3(1, 0, 0))).transform);
+            root.children.Add((new InfinityPlane(new Vector3(0,0,3), new Vector3(0, 0, -1))).transform);
+            root.children.Add((new InfinityPlane(new Vector3(0,0,-10), new Vector3(0,0,1))).transform);
 
-            // The shader assignments below index root.childen by position, so this insertion order
+            // The shader assignments below index root.children by position, so this insertion order
             // must stay in step with them.
-            root.childen.Add((new MeshRenderer(mesh1)).transform);
-            root.childen.Add((new MeshRenderer(cube2)).transform);
-            root.childen.Add((new Sphere(new Vector3(1, -0.6, -0.4), 0.6)).transform);
+            root.children.Add((new MeshRenderer(mesh1)).transform);
+            root.children.Add((new MeshRenderer(cube2)).transform);
+            root.children.Add((new Sphere(new Vector3(1, -0.6, -0.4), 0.6)).transform);
 
-            (root.childen[0].sceneObject as Renderable).shader = WhiteShader;
-            (root.childen[1].sceneObject as Renderable).shader = PinkWall;
-            (root.childen[2].sceneObject as Renderable).shader = GreenWall;
-            (root.childen[3].sceneObject as Renderable).shader = BlueWall;
-            (root.childen[4].sceneObject as Renderable).shader = WhiteDiff;
-            (root.childen[5].sceneObject as Renderable).shader = WhiteDiff;
-            (root.childen[6].sceneObject as Renderable).shader = WhiteDiff;
-            (root.childen[7].sceneObject as Renderable).shader = WhiteDiff;
+            (root.children[0].sceneObject as Renderable).shader = WhiteShader;
+            (root.children[1].sceneObject as Renderable).shader = PinkWall;
+            (root.children[2].sceneObject as Renderable).shader = GreenWall;
+            (root.children[3].sceneObject as Renderable).shader = BlueWall;
+            (root.children[4].sceneObject as Renderable).shader = WhiteDiff;
+            (root.children[5].sceneObject as Renderable).shader = WhiteDiff;
+            (root.children[6].sceneObject as Renderable).shader = WhiteDiff;
+            (root.children[7].sceneObject as Renderable).shader = WhiteDiff;
             // Scale, rotation and position here are only read by BuildRenderables, which applies
             // scale, then rotation, then translation.
-            root.childen[6].scale = new Vector3(1.5, 3.8, 1.5);
-            root.childen[6].rotation = System.Numerics.Quaternion.CreateFromYawPitchRoll(-0.5f, 0, 0);
+            root.children[6].scale = new Vector3(1.5, 3.8, 1.5);
+            root.children[6].rotation = System.Numerics.Quaternion.CreateFromYawPitchRoll(-0.5f, 0, 0);
             // With the cube's corner at its origin and y = -3, the cube's base rests on the floor
             // plane at y = -3.
-            root.childen[6].position = new Vector3(-1.3, -3, 0);
-            (root.childen[7].sceneObject as Renderable).shader = WhiteDiff;
-            root.childen[7].scale = new Vector3(1.4, 1.4, 1.4);
-            root.childen[7].rotation = System.Numerics.Quaternion.CreateFromYawPitchRoll(0.3f, 0, 0);
-            root.childen[7].position = new Vector3(0.3, -3, 0);
-            (root.childen[8].sceneObject as Renderable).shader = WhiteShader;
+            root.children[6].position = new Vector3(-1.3, -3, 0);
+            (root.children[7].sceneObject as Renderable).shader = WhiteDiff;
+            root.children[7].scale = new Vector3(1.4, 1.4, 1.4);
+            root.children[7].rotation = System.Numerics.Quaternion.CreateFromYawPitchRoll(0.3f, 0, 0);
+            root.children[7].position = new Vector3(0.3, -3, 0);
+            (root.children[8].sceneObject as Renderable).shader = WhiteShader;
 
             // 2048 samples per pixel, and up to 32 bounces per path.
             System.DrawingCore.Bitmap bmp = renderer.Render(cam, new RenderProperty(2048, 32));

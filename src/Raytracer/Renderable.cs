@@ -2,7 +2,7 @@ using System;
 
 namespace Raytracer
 {
-    public abstract class Renderable : SceneObejct
+    public abstract class Renderable : SceneObject
     {
         public Bound bound;
         public Shader shader;
@@ -112,9 +112,9 @@ namespace Raytracer
             double thisDis;
             bool didTouch = false;
             // Indices are read in groups of three, so their count must be a multiple of 3.
-            for(int i=0;i<mesh.indeces.Length;i+=3)
+            for(int i=0;i<mesh.indices.Length;i+=3)
             {
-                if(TriangleIntersection(ray,mesh.vertices[mesh.indeces[i]], mesh.vertices[mesh.indeces[i+1]], mesh.vertices[mesh.indeces[i+2]],
+                if(TriangleIntersection(ray,mesh.vertices[mesh.indices[i]], mesh.vertices[mesh.indices[i+1]], mesh.vertices[mesh.indices[i+2]],
                     out p, out n, out thisDis))
                 {
                     if (thisDis < closestDis)
@@ -207,7 +207,7 @@ namespace Raytracer
     public class Mesh
     {
         public Vector3[] vertices;
-        public int[] indeces;
+        public int[] indices;
         public Vector2[] uv;
 
         public Mesh[] subMeshes;
@@ -217,24 +217,24 @@ namespace Raytracer
             using System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.Open);
             using System.IO.BinaryReader reader = new System.IO.BinaryReader(fs);
             int num = reader.ReadInt32();
-            GetMesh(reader, out indeces, out vertices, out uv);
+            GetMesh(reader, out indices, out vertices, out uv);
         }
         /// <summary>
         /// File layout: index count, vertex count, the indices, xyz floats per vertex, then uv
         /// floats per vertex.
         /// </summary>
-        void GetMesh(System.IO.BinaryReader br, out int[] indeces, out Vector3[] verts, out Vector2[] uv)
+        void GetMesh(System.IO.BinaryReader br, out int[] indices, out Vector3[] verts, out Vector2[] uv)
         {
-            indeces = new int[0];
+            indices = new int[0];
             verts = new Vector3[0];
             uv = new Vector2[0];
             int num1 = br.ReadInt32();
             int num2 = br.ReadInt32();
-            indeces = new int[num1];
+            indices = new int[num1];
             verts = new Vector3[num2];
             uv = new Vector2[num2];
             for (int index = 0; index < num1; ++index)
-                  indeces[index] = br.ReadInt32();
+                  indices[index] = br.ReadInt32();
             for (int index = 0; index < num2; ++index)
             {
                 float num3 = br.ReadSingle();
@@ -264,19 +264,19 @@ namespace Raytracer
             vertices[6] = new Vector3(size.x, size.y, size.z);
             vertices[7] = new Vector3(size.x, 0, size.z);
 
-            indeces = new int[36];
-            indeces[0] = 0;indeces[1] = 1;indeces[2] = 2;
-            indeces[3] = 0;indeces[4] = 2;indeces[5] = 3;
-            indeces[6] = 4;indeces[7] = 5;indeces[8] = 1;
-            indeces[9] = 4;indeces[10] =1;indeces[11] = 0;
-            indeces[12] = 3;indeces[13] = 2;indeces[14] = 6;
-            indeces[15] = 3;indeces[16] = 6;indeces[17] = 7;
-            indeces[18] =7;indeces[19] = 6;indeces[20] = 5;
-            indeces[21] = 7;indeces[22] = 5;indeces[23] =4;
-            indeces[24] = 1;indeces[25] =5;indeces[26] = 6;
-            indeces[27] = 1;indeces[28] = 6;indeces[29] = 2;
-            indeces[30] = 4;indeces[31] =0;indeces[32] = 3;
-            indeces[33] = 4;indeces[34] =3;indeces[35] = 7;
+            indices = new int[36];
+            indices[0] = 0;indices[1] = 1;indices[2] = 2;
+            indices[3] = 0;indices[4] = 2;indices[5] = 3;
+            indices[6] = 4;indices[7] = 5;indices[8] = 1;
+            indices[9] = 4;indices[10] =1;indices[11] = 0;
+            indices[12] = 3;indices[13] = 2;indices[14] = 6;
+            indices[15] = 3;indices[16] = 6;indices[17] = 7;
+            indices[18] =7;indices[19] = 6;indices[20] = 5;
+            indices[21] = 7;indices[22] = 5;indices[23] =4;
+            indices[24] = 1;indices[25] =5;indices[26] = 6;
+            indices[27] = 1;indices[28] = 6;indices[29] = 2;
+            indices[30] = 4;indices[31] =0;indices[32] = 3;
+            indices[33] = 4;indices[34] =3;indices[35] = 7;
         }
     }
 }

@@ -61,7 +61,7 @@ namespace Raytracer
         {
             Renderable renderable;
             List<Renderable> renderables = new List<Renderable>();
-            foreach (Transform child in scene.childen)
+            foreach (Transform child in scene.children)
             {
                 renderable = child.sceneObject as Renderable;
                 if (renderable == null)
@@ -213,7 +213,7 @@ namespace Raytracer
                 else
                 {
                     hitinfo.color = illum;
-                    //illumulation
+                    //illumination
                 }
             }
             else

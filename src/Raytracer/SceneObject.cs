@@ -3,11 +3,11 @@ using Numerics = System.Numerics;
 
 namespace Raytracer
 {
-    public class SceneObejct
+    public class SceneObject
     {
         public Transform transform;
 
-        public SceneObejct()
+        public SceneObject()
         {
             transform = new Transform(new Vector3(0));
             // The link back lets the renderer find the object from the scene tree.
@@ -25,8 +25,8 @@ namespace Raytracer
         public Vector4 rotation = System.Numerics.Quaternion.CreateFromYawPitchRoll(0, 0, 0);
         public Vector3 scale = new Vector3(1);
         public Transform parent;
-        public List<Transform> childen = new List<Transform>();
-        public SceneObejct sceneObject;
+        public List<Transform> children = new List<Transform>();
+        public SceneObject sceneObject;
 
         public Transform(Vector3 position)
         {

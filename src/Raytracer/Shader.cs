@@ -58,7 +58,7 @@ namespace Raytracer
             return new Vector3(0);
         }
     }
-    public class MirriorShader : Shader
+    public class MirrorShader : Shader
     {
         public override Vector3 Shade(Random rnd, Vector3 incident, Vector3 normal, out Vector3 exit, out Vector3 illum, Surface param = null)
         {

@@ -46,7 +46,7 @@ namespace Raytracer.Tests
                 new Vector3(-1, -1, 4), new Vector3(1, -1, 4), new Vector3(0, 1, 4),
                 new Vector3(-1, -1, 7), new Vector3(1, -1, 7), new Vector3(0, 1, 7),
             };
-            mesh.indeces = new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
+            mesh.indices = new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
 
             Assert.True(new MeshRenderer(mesh).HitTest(forward, out HitInfo hit));
             AssertNear(new Vector3(0, 0, 4), hit.position);
@@ -84,7 +84,7 @@ namespace Raytracer.Tests
             Mesh mesh = new Mesh();
             mesh.LoadFromFile(path);
 
-            Assert.Equal(new[] { 1, 0, 1 }, mesh.indeces);
+            Assert.Equal(new[] { 1, 0, 1 }, mesh.indices);
             Assert.Equal(new[] { new Vector3(1, 2, -3), new Vector3(4, 5, -6) }, mesh.vertices);
             Assert.Equal(new[] { new Vector2(0.5, 0.25), new Vector2(0.75, 1) }, mesh.uv);
         }

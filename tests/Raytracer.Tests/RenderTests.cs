@@ -12,7 +12,7 @@ namespace Raytracer.Tests
         {
             Transform root = new Transform(new Vector3(0));
             foreach (Renderable renderable in objects)
-                root.childen.Add(renderable.transform);
+                root.children.Add(renderable.transform);
             Camera cam = new Camera(1, new Vector2(1, 1), new Vector2i(width, height));
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".bmp");
             new Renderer(root, 15).Render(cam, new RenderProperty(2, depth)).Save(path);
@@ -77,7 +77,7 @@ namespace Raytracer.Tests
         public void MirrorReflectsTheLightBehindTheCamera()
         {
             InfinityPlane mirror = new InfinityPlane(new Vector3(0, 0, 5), new Vector3(0, 0, -1));
-            mirror.shader = new MirriorShader();
+            mirror.shader = new MirrorShader();
             InfinityPlane light = new InfinityPlane(new Vector3(0, 0, -5), new Vector3(0, 0, 1));
             light.shader = new LightShader(new Vector3(1, 0.5, 0.25));
 
