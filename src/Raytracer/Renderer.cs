@@ -24,7 +24,7 @@ namespace Raytracer
         /// </summary>
         void RenderTask(Camera cam, ref RenderProperty property, System.Numerics.Vector3[,] pixels, Vector4i area)
         {
-            HitInfo rectedOnce;
+            HitInfo hit;
             int x, y;
             // Each task makes its own Random because System.Random is not thread safe.
             var rnd = new Random();
@@ -48,9 +48,9 @@ namespace Raytracer
                     // from random bounces in the shaders.
                     for (int j = 0; j <property.SamplePerPixel;j++)
                     {
-                        if (Trace(refray, out rectedOnce, property.IndentDepth, rnd))
+                        if (Trace(refray, out hit, property.MaxDepth, rnd))
                         {
-                            pixels[x, y] += rectedOnce.color;
+                            pixels[x, y] += hit.color;
                         }
                     }
                 }
@@ -101,17 +101,17 @@ namespace Raytracer
 
             // Integer division drops any partial tile, so resolutions must be multiples of
             // areaSize or edge pixels stay black.
-            int num1 = cam.resolution.x / areaSize.x;
-            int num2 = cam.resolution.y / areaSize.y;
+            int columns = cam.resolution.x / areaSize.x;
+            int rows = cam.resolution.y / areaSize.y;
             int j = 0;
             int last = 0;
-            int areaNum = num1 * num2;
+            int areaNum = columns * rows;
             while (j < areaNum)
             {
                 if (last < areaNum)
                 {
-                    int x = last % num1;
-                    int y = last / num1;
+                    int x = last % columns;
+                    int y = last / columns;
                     System.Console.WriteLine("Area " + (x * areaSize.x).ToString() + "," + (y * areaSize.y).ToString() + " started!");
                     tasks.Add(Task.Run(() =>
                     {
@@ -155,20 +155,19 @@ namespace Raytracer
             }
             return frame;
         }
-        bool Trace(Ray ray, out HitInfo hitinfo, int indent, Random rnd)
+        bool Trace(Ray ray, out HitInfo hitinfo, int depth, Random rnd)
         {
             // Depth counts down, and each call uses one level; once it runs out, the path
             // contributes nothing.
-            indent--;
-            if (indent < 0)
+            depth--;
+            if (depth < 0)
             {
                 hitinfo = new HitInfo();
                 return false;
             }
-            HitInfo refedOnce = new HitInfo();
-            refedOnce = new HitInfo();
+            HitInfo nearest = new HitInfo();
             HitInfo recentHit;
-            Renderable refferedOnce = null;
+            Renderable nearestRenderable = null;
             bool lastHit = false;
             double closestHit = 999999999999;
 
@@ -182,27 +181,27 @@ namespace Raytracer
                         // the same.
                         if ((hitinfo.position - ray.origin).sqrMagnitude < closestHit)
                         {
-                            refedOnce = hitinfo;
+                            nearest = hitinfo;
                             closestHit = (hitinfo.position - ray.origin).sqrMagnitude;
-                            refferedOnce = renderable;
+                            nearestRenderable = renderable;
                             lastHit = true;
                         }
                     }
                 }
             }
-            hitinfo = refedOnce;
-            if (lastHit && refferedOnce != null)
+            hitinfo = nearest;
+            if (lastHit && nearestRenderable != null)
             {
                 Vector3 exitDir;
                 Vector3 illum;
                 Vector3 res;
-                res = refferedOnce.shader.Shade(rnd, ray.direction, hitinfo.normal, out exitDir, out illum, null);
+                res = nearestRenderable.shader.Shade(rnd, ray.direction, hitinfo.normal, out exitDir, out illum, null);
 
                 // A surface that throws back almost no light ends the path and returns only its
                 // emission.
                 if (res.sqrMagnitude >= 0.001)
                 {
-                    Trace(new Ray(hitinfo.position, exitDir), out recentHit, indent, rnd);
+                    Trace(new Ray(hitinfo.position, exitDir), out recentHit, depth, rnd);
                     
                     // Incoming light is tinted per channel by the surface's return value, then the
                     // emission is added.
@@ -232,11 +231,11 @@ namespace Raytracer
     public struct RenderProperty
     {
         public int SamplePerPixel;
-        public int IndentDepth;
+        public int MaxDepth;
 
-        public RenderProperty(int spp, int indd)
+        public RenderProperty(int spp, int maxDepth)
         {
-            SamplePerPixel = spp; IndentDepth = indd;
+            SamplePerPixel = spp; MaxDepth = maxDepth;
         }
     }
 
