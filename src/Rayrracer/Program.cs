@@ -109,11 +109,10 @@ namespace Raytracer
             DiffShader Floor = new DiffShader(new Vector3(0.9));
             MirrorShader mirrorShader = new MirrorShader();
 
-            Mesh mesh = new Mesh();
-            Mesh mesh1 = new Mesh();
+            Mesh cube1 = new Mesh();
             // Both cubes start as unit cubes with one corner at the origin; BuildRenderables later
             // bakes their transforms into the vertices.
-            mesh1.CreateCube(new Vector3(1));
+            cube1.CreateCube(new Vector3(1));
             Mesh cube2 = new Mesh();
             cube2.CreateCube(new Vector3(1));
 
@@ -157,7 +156,7 @@ namespace Raytracer
 
             // The shader assignments below index root.children by position, so this insertion order
             // must stay in step with them.
-            root.children.Add((new MeshRenderer(mesh1)).transform);
+            root.children.Add((new MeshRenderer(cube1)).transform);
             root.children.Add((new MeshRenderer(cube2)).transform);
             root.children.Add((new Sphere(new Vector3(1, -0.6, -0.4), 0.6)).transform);
 

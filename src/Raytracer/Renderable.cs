@@ -216,7 +216,7 @@ namespace Raytracer
         {
             using System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.Open);
             using System.IO.BinaryReader reader = new System.IO.BinaryReader(fs);
-            int num = reader.ReadInt32();
+            reader.ReadInt32();
             GetMesh(reader, out indices, out vertices, out uv);
         }
         /// <summary>
@@ -228,26 +228,26 @@ namespace Raytracer
             indices = new int[0];
             verts = new Vector3[0];
             uv = new Vector2[0];
-            int num1 = br.ReadInt32();
-            int num2 = br.ReadInt32();
-            indices = new int[num1];
-            verts = new Vector3[num2];
-            uv = new Vector2[num2];
-            for (int index = 0; index < num1; ++index)
+            int indexCount = br.ReadInt32();
+            int vertexCount = br.ReadInt32();
+            indices = new int[indexCount];
+            verts = new Vector3[vertexCount];
+            uv = new Vector2[vertexCount];
+            for (int index = 0; index < indexCount; ++index)
                   indices[index] = br.ReadInt32();
-            for (int index = 0; index < num2; ++index)
+            for (int index = 0; index < vertexCount; ++index)
             {
-                float num3 = br.ReadSingle();
-                float num4 = br.ReadSingle();
+                float x = br.ReadSingle();
+                float y = br.ReadSingle();
                 // Z is negated on load, mirroring the mesh along z.
-                float num5 = -br.ReadSingle();
-                verts[index] = new Vector3(num3, num4, num5);
+                float z = -br.ReadSingle();
+                verts[index] = new Vector3(x, y, z);
             }
-            for (int index = 0; index < num2; ++index)
+            for (int index = 0; index < vertexCount; ++index)
             {
-                float num3 = br.ReadSingle();
-                float num4 = br.ReadSingle();
-                uv[index] = new Vector2(num3, num4);
+                float u = br.ReadSingle();
+                float v = br.ReadSingle();
+                uv[index] = new Vector2(u, v);
             }
         }
 
