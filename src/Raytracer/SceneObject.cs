@@ -22,7 +22,7 @@ namespace Raytracer
         /// <summary>
         /// The default is the identity quaternion.
         /// </summary>
-        public Vector4 rotation = System.Numerics.Quaternion.CreateFromYawPitchRoll(0, 0, 0);
+        public Vector4 rotation = System.Numerics.Quaternion.Identity;
         public Vector3 scale = new Vector3(1);
         public Transform parent;
         public List<Transform> children = new List<Transform>();
