@@ -104,22 +104,22 @@ namespace DrateNia.Raytracer.Surfaces
     /// </summary>
     public Vector2 GetTextureCoordinate (Vector3 surfacePoint)
     {
-      var misc = EndPoint - StartPoint;
+      var axis = EndPoint - StartPoint;
       var values = Vector3.Dot (surfacePoint - StartPoint, EndPoint - StartPoint);
       var lengthSquared = (EndPoint - StartPoint).MagnitudeSquared;
       var along = values / lengthSquared;
       var vec = StartPoint + ((EndPoint - StartPoint) * along);
       
-      var absAb = Vector3.Abs (misc);
+      var absAb = Vector3.Abs (axis);
       Vector3 ab2;
       // Crosses the axis with the world axis it is least aligned with, so the reference direction
       // is never zero for a non-zero axis.
       if (absAb.X < absAb.Y && absAb.X < absAb.Z)
-        ab2 = Vector3.Cross (misc, new Vector3 (1, 0, 0));
+        ab2 = Vector3.Cross (axis, new Vector3 (1, 0, 0));
       else if (absAb.Y < absAb.X && absAb.Y < absAb.Z)
-        ab2 = Vector3.Cross (misc, new Vector3 (0, 1, 0));
+        ab2 = Vector3.Cross (axis, new Vector3 (0, 1, 0));
       else
-        ab2 = Vector3.Cross (misc, new Vector3 (0, 0, 1));
+        ab2 = Vector3.Cross (axis, new Vector3 (0, 0, 1));
       
       var distance = surfacePoint - vec;
       var distanceDotAb2 = Vector3.Dot (ab2, distance);
@@ -127,7 +127,7 @@ namespace DrateNia.Raytracer.Surfaces
       
       // Acos only gives 0..0.5 of a turn; the far half is mirrored to make the angle span a full
       // turn.
-      if (Vector3.Dot (Vector3.Cross (distance, misc), ab2) > 0)
+      if (Vector3.Dot (Vector3.Cross (distance, axis), ab2) > 0)
         angle = 1 - angle;
       
       return new Vector2 (angle, along);
