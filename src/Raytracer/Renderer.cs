@@ -168,7 +168,7 @@ namespace Raytracer
             HitInfo nearest = new HitInfo();
             HitInfo recentHit;
             Renderable nearestRenderable = null;
-            bool lastHit = false;
+            bool anyHit = false;
             double closestHit = 999999999999;
 
             foreach (Renderable renderable in renderables)
@@ -184,13 +184,13 @@ namespace Raytracer
                             nearest = hitinfo;
                             closestHit = (hitinfo.position - ray.origin).sqrMagnitude;
                             nearestRenderable = renderable;
-                            lastHit = true;
+                            anyHit = true;
                         }
                     }
                 }
             }
             hitinfo = nearest;
-            if (lastHit && nearestRenderable != null)
+            if (anyHit && nearestRenderable != null)
             {
                 Vector3 exitDir;
                 Vector3 illum;
@@ -219,7 +219,7 @@ namespace Raytracer
             {
                 hitinfo.color = new Vector3(0,0,0);
             }
-            return lastHit;
+            return anyHit;
         }
         bool IntersectAABB(Bound aabb, Ray ray)
         {
