@@ -37,19 +37,19 @@ namespace Raytracer
             // Geometric ray-sphere test: project the centre onto the ray, then step back and
             // forward by the half-chord.
             Vector3 distance = transform.position - ray.origin;
-            double dirOnPower = distance.Dot(ray.direction);
-            double distanceOnCircle = distance.sqrMagnitude - dirOnPower * dirOnPower;
+            double projection = distance.Dot(ray.direction);
+            double sqrDistanceToRay = distance.sqrMagnitude - projection * projection;
             // When the ray misses, the square root argument is negative and gives NaN; the
             // distance check below rejects that case.
-            double thickness = Math.Sqrt(radius * radius - distanceOnCircle);
-            double firstPosition = dirOnPower - thickness;
-            double secondPosition = dirOnPower + thickness;
+            double thickness = Math.Sqrt(radius * radius - sqrDistanceToRay);
+            double firstPosition = projection - thickness;
+            double secondPosition = projection + thickness;
             //inside sphere when firstpos<0
             if (firstPosition < 0)
                 firstPosition = secondPosition;
 
             // The 0.0001 floor stops a bounced ray from hitting the surface it just left.
-            if (distanceOnCircle <= radius * radius && firstPosition > 0.0001)
+            if (sqrDistanceToRay <= radius * radius && firstPosition > 0.0001)
             {
                 hitinfo = new HitInfo();
                 hitinfo.position = ray.direction * firstPosition + ray.origin;
